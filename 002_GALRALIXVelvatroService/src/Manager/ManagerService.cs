@@ -13,6 +13,8 @@ using Dapper.Contrib.Extensions;
 
 namespace GALRALIX.Velvatro.Service.Manager
 {
+    using Manager = GALRALIX.Velvatro.Base.Managers.Manager;
+
     /// <summary>
     /// 登陆帐号服务实现类
     /// </summary>

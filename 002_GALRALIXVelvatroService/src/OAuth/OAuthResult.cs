@@ -1,7 +1,6 @@
 using System.Web.Mvc;
 using System.Web.Routing;
 using GALRALIX.OAuth2Provider;
-using GALRALIX.OAuth2Provider.Extensions;
 using GALRALIX.OAuth2Provider.Issuer;
 using GALRALIX.OAuth2Provider.Repository;
 using GALRALIX.OAuth2Provider.Response;

@@ -1,5 +1,4 @@
 using System;
-using GALRALIX.Velvatro.Service.Abstracts.Models;
 using GALRALIX.Velvatro.Service.Members.Conditions;
 
 namespace GALRALIX.Velvatro.Service.Members.Models

@@ -1,5 +1,4 @@
 using System;
-using GALRALIX.Velvatro.Service.Abstracts.Models;
 
 namespace GALRALIX.Velvatro.Service.Platforms.Models
 {

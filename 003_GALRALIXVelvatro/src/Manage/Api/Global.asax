@@ -1,0 +1,1 @@
+<%@ Application Inherits="GALRALIX.Velvatro.Manage.Api.MvcApplication" Language="C#" %>
