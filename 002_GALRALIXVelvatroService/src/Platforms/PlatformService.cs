@@ -47,6 +47,7 @@ namespace GALRALIX.Velvatro.Service.Platforms
             StringBuilder condition_where = new StringBuilder();
             condition_where.Append("1=1");
             if (!string.IsNullOrWhiteSpace(condition.PlatformName)) { condition_where.Append(" and PlatformName like concat('%',@PlatformName,'%')"); }
+            if (condition.IsStop.HasValue) { condition_where.Append(" and ifnull(IsStop,0)=@IsStop"); }
             if (condition.PageIndex < 1) condition.PageIndex = 1;
             if (condition.PageSize < 1) condition.PageSize = 20;
             int return_begin = (condition.PageIndex - 1) * condition.PageSize;
