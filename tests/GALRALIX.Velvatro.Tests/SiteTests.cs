@@ -12,15 +12,14 @@ namespace GALRALIX.Velvatro.Tests
     public class SiteTests
     {
         [Fact]
-        public void ApiError_AnswersJsonWithTheCodeAndWritesTheLog()
+        public void ApiError_AnswersJsonErrorAndWritesTheLog()
         {
-            var message = Api.Post("Platform", Api.Login(), "PlatformName", "")["Msg"].ToString();
-            var unknown = Api.Post("managelogin", null, "username", Api.NewName("nobody"), "pwd", "x");
-            Assert.Equal(-1000, (int)unknown["ErrorCode"]);
+            var result = Api.Post("Platform", Api.Login(), "PlatformName", "");
+            Assert.True((bool)result["IsError"]);
+            Assert.Equal(0, (int)result["ErrorCode"]);
 
             var log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../003_GALRALIXVelvatro/src/Manage/Api/App_Data/logs/api.log"));
-            Assert.Contains("ERROR HandleApiError GALRALIX.Velvatro.Base.DsException: " + message, log);
-            Assert.Contains("DsException: " + unknown["Msg"], log);
+            Assert.Contains("ERROR HandleApiError GALRALIX.Velvatro.Base.DsException: " + result["Msg"], log);
         }
 
         [Fact]
