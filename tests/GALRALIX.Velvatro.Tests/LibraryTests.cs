@@ -73,12 +73,18 @@ namespace GALRALIX.Velvatro.Tests
         [Fact]
         public void Repositories_FindTheManagerTheConsumerAndCheckPasswords()
         {
-            var owner = (ResourceOwner)new ResourceOwnerRepository().GetByUsername(10000, "admin", "admin123");
+            var owners = new ResourceOwnerRepository();
+            var owner = (ResourceOwner)owners.GetByUsername(10000, "admin", "admin123");
             Assert.Equal(1, owner.UserId);
             Assert.Equal("admin", owner.Username);
+            Assert.Same(owner, owners.GetByResourceOwnerId(10000, 1));
+            Assert.False(owners.IsConsumerApproved(1, 10000));
+            owners.ApproveConsumer(1, 10000);
+            Assert.True(owners.IsConsumerApproved(1, 10000));
             Assert.Throws<DsException>(() => new ResourceOwnerRepository().GetByUsername(10000, "admin", "wrong"));
 
-            Assert.Equal("10000", ((Consumer)new ConsumerRepository().GetByClientId("any")).ClientId);
+            Assert.Equal("10000", ((Consumer)new ConsumerRepository().GetByClientId("10000")).ClientId);
+            Assert.Null(new ConsumerRepository().GetByClientId("any"));
 
             Assert.True(new Md5PasswordHasher().CheckPassword("Secret", "secret"));
             Assert.False(new Md5PasswordHasher().CheckPassword("secret", "secret2"));

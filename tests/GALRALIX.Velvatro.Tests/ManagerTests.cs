@@ -105,6 +105,21 @@ namespace GALRALIX.Velvatro.Tests
         }
 
         [Fact]
+        public void Update_LetsANonSystemManagerChangeOnlyTheirOwnPassword()
+        {
+            var token = Api.Login();
+            var name = Api.NewName("plain");
+            var id = Api.AddManager(token, name);
+            var plain = Api.Login(name, "pw");
+            Assert.True((bool)Api.Post("manager/" + id, plain, "IsSystemManager", "true", "CurStatus", "0")["IsError"]);
+            Assert.True((bool)Api.Post("manager/1", plain, "LoginPwd", "taken", "CurStatus", "0")["IsError"]);
+            Assert.False((bool)Api.Get("manager/" + id, token)["Data"]["IsSystemManager"]);
+            Api.Assert(Api.Post("manager/" + id, plain, "LoginPwd", "mine", "CurStatus", "0"));
+            Api.Login(name, "mine");
+            Api.Login();
+        }
+
+        [Fact]
         public void GetSingle_AnswersOneManager()
         {
             var manager = Api.Assert(Api.Get("manager/1", Api.Login()))["Data"];

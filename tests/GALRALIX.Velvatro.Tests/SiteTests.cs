@@ -23,18 +23,22 @@ namespace GALRALIX.Velvatro.Tests
         }
 
         [Fact]
-        public void Cors_AnswersOptionsAtOnceAndEchoesTheOrigin()
+        public void Cors_AnswersOptionsAtOnceAndEchoesOnlyAnAllowedOrigin()
         {
-            var options = new HttpRequestMessage(HttpMethod.Options, "manager");
-            options.Headers.Add("Origin", "http://a.test");
-            var preflight = Api.Client.SendAsync(options).Result;
-            Assert.Equal("http://a.test", preflight.Headers.GetValues("Access-Control-Allow-Origin").Single());
-            Assert.Equal("", preflight.Content.ReadAsStringAsync().Result);
+            foreach (var origin in new[] { "http://127.0.0.1:8080", "http://a.test" })
+            {
+                var allowed = origin == "http://127.0.0.1:8080" ? new[] { origin } : new string[0];
+                var options = new HttpRequestMessage(HttpMethod.Options, "manager");
+                options.Headers.Add("Origin", origin);
+                var preflight = Api.Client.SendAsync(options).Result;
+                Assert.Equal(allowed, preflight.Headers.TryGetValues("Access-Control-Allow-Origin", out var values) ? values : new string[0]);
+                Assert.Equal("", preflight.Content.ReadAsStringAsync().Result);
 
-            var get = new HttpRequestMessage(HttpMethod.Get, "manager");
-            get.Headers.Add("Origin", "http://b.test");
-            get.Headers.Add("Authorization", "Bearer " + Api.Login());
-            Assert.Equal("http://b.test", Api.Client.SendAsync(get).Result.Headers.GetValues("Access-Control-Allow-Origin").Single());
+                var get = new HttpRequestMessage(HttpMethod.Get, "manager");
+                get.Headers.Add("Origin", origin);
+                get.Headers.Add("Authorization", "Bearer " + Api.Login());
+                Assert.Equal(allowed, Api.Client.SendAsync(get).Result.Headers.TryGetValues("Access-Control-Allow-Origin", out values) ? values : new string[0]);
+            }
         }
 
         [Fact]

@@ -191,7 +191,7 @@ namespace GALRALIX.Velvatro.Service.Manager
 
                 var rows = conn.Insert(new Manager()
                 {
-                    LoginName = postmodel.LoginName,
+                    LoginName = postmodel.LoginName.Trim(),
                     CurStatus = (int)CurStatus.Enabled,
                     IsSystemManager = postmodel.IsSystemManager,
                     Rights = "",
@@ -208,6 +208,11 @@ namespace GALRALIX.Velvatro.Service.Manager
         public void Update(ManagerModel postmodel)
         {
             if (postmodel.Id == 0) throw new DsException("未找到详细信息");
+            //非系统管理员只能修改自己的帐号，且不能设为系统管理员
+            if (!UserContext.CurrentUser.IsSystemManager && (postmodel.Id != UserContext.GetMemberId() || postmodel.IsSystemManager))
+            {
+                throw new DsException("权限不足，无法修改");
+            }
 
             DbConnectionManipulator.RunMainDatabase(conn =>
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using GALRALIX.OAuth2Provider;
 using GALRALIX.OAuth2Provider.Issuer;
@@ -23,6 +24,7 @@ namespace GALRALIX.Velvatro.Service.OAuth
     {
         public IConsumer GetByClientId(string clientId)
         {
+            if (clientId != "10000") return null;
             return new Consumer
             {
                 ApplicationName = "示例应用",
@@ -31,7 +33,7 @@ namespace GALRALIX.Velvatro.Service.OAuth
                 Domain="",
                 IsEnabled=false,
                 RedirectUrl="",
-                Secret="YOUR_CLIENT_SECRET"
+                Secret=ConfigurationManager.AppSettings["OAuth.ClientSecret"]
             };
         }
 
@@ -65,6 +67,8 @@ namespace GALRALIX.Velvatro.Service.OAuth
                 UserId=manager.MemberId,
                 GlobalTeamId=-1,
             };
+            _resourceOwners.Remove(_resourceOwners.FirstOrDefault(x => x.ResourceOwnerId == user.ResourceOwnerId));
+            _resourceOwners.Add(user);
             return user;
         }
 

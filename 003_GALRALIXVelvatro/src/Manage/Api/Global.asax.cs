@@ -39,7 +39,8 @@ namespace GALRALIX.Velvatro.Manage.Api
                                 && Request.HttpMethod == "OPTIONS")
             {
                 Response.Headers.Remove("Access-Control-Allow-Origin");
-                Response.Headers.Add("Access-Control-Allow-Origin", Request.Params["HTTP_ORIGIN"] ?? "");
+                if (BaseController.IsAllowedOrigin(Request.Params["HTTP_ORIGIN"]))
+                    Response.Headers.Add("Access-Control-Allow-Origin", Request.Params["HTTP_ORIGIN"]);
                 Response.Flush();
                 Response.End();
             }

@@ -68,12 +68,22 @@ namespace GALRALIX.Velvatro.Api.Libraries.Mvc
             Response.AddOnSendingHeaders((ctx) =>
             {
                 // Force re-origion
-                if (ctx.Request.Params["HTTP_ORIGIN"] != null)
+                if (IsAllowedOrigin(ctx.Request.Params["HTTP_ORIGIN"]))
                 {
                     ctx.Response.Headers.Remove("Access-Control-Allow-Origin");
                     ctx.Response.Headers.Add("Access-Control-Allow-Origin", ctx.Request.Params["HTTP_ORIGIN"]);
                 }
             });
+        }
+
+        /// <summary>
+        /// 来源是否在配置 AllowedOrigins（逗号分隔）中
+        /// </summary>
+        /// <param name="origin"></param>
+        /// <returns></returns>
+        public static bool IsAllowedOrigin(string origin)
+        {
+            return origin != null && (WebConfigurationManager.AppSettings["AllowedOrigins"] ?? "").Split(',').Any(o => o.Trim().Equals(origin, System.StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
