@@ -83,7 +83,7 @@ namespace GALRALIX.Velvatro.Api.Libraries.Mvc
         /// <returns></returns>
         public static bool IsAllowedOrigin(string origin)
         {
-            return origin != null && (WebConfigurationManager.AppSettings["AllowedOrigins"] ?? "").Split(',').Any(o => o.Trim().Equals(origin, System.StringComparison.OrdinalIgnoreCase));
+            return (WebConfigurationManager.AppSettings["AllowedOrigins"] ?? "").Split(',').Any(o => o.Trim().Equals(origin, System.StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
