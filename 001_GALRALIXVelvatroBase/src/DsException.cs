@@ -45,12 +45,12 @@ namespace GALRALIX.Velvatro.Base
 
         public DsException(string message, Exception innerException, ExceptionLevel level)
             :
-            this(0, message, innerException, level)
+            this(ErrorNo.ERROR_OK, message, innerException, level)
         {
         }
         /// <summary>
         /// Every other constructor except the parameterless one ends here; those without a code
-        /// pass 0, which matches ErrorNo.ERROR_OK.
+        /// pass ErrorNo.ERROR_OK (0).
         /// </summary>
         public DsException(int errorCode, string message, Exception innerException, ExceptionLevel level)
             : base(message, innerException)

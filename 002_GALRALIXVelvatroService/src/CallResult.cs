@@ -166,7 +166,7 @@ namespace GALRALIX.Velvatro.Service
         }
 
 
-        #region HowToCommand
+        #region Create
 
         public static CallResult<T> CreateSuccess<T>(T data, object extra = null, int errorCode = 0)
         {

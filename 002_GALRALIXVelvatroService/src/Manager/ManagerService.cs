@@ -31,10 +31,8 @@ namespace GALRALIX.Velvatro.Service.Manager
         {
             var managers = DbConnectionManipulator.RunMainDatabase(conn =>
             {
-                var m = conn.Query<Manager>("select * from sys_Manager where LoginName=@LoginName and IsDeleted=0", new { LoginName = username })
+                return conn.Query<Manager>("select * from sys_Manager where LoginName=@LoginName and IsDeleted=0", new { LoginName = username })
                     .ToList();
-
-                return m;
             });
             if (!managers.Any())
             {
@@ -142,7 +140,7 @@ namespace GALRALIX.Velvatro.Service.Manager
             DbConnectionManipulator.RunMainDatabase(conn =>
             {
                 var list = conn.Query<ManagerModel>(querySql, condition).ToList();//根据条件获取帐号分页数据
-                list.ToList().ForEach(m =>
+                list.ForEach(m =>
                 {
                     m.CanEdit = m.Id == UserContext.GetMemberId() || UserContext.CurrentUser.IsSystemManager;
                 });
@@ -189,7 +187,7 @@ namespace GALRALIX.Velvatro.Service.Manager
                 if (itemCount > 0)
                     throw new DsException($"{postmodel.LoginName}已存在,新增失败!");
 
-                var rows = conn.Insert(new Manager()
+                conn.Insert(new Manager()
                 {
                     LoginName = postmodel.LoginName.Trim(),
                     CurStatus = (int)CurStatus.Enabled,
@@ -224,7 +222,7 @@ namespace GALRALIX.Velvatro.Service.Manager
                 }
                 model.IsSystemManager = postmodel.IsSystemManager;
                 model.CurStatus = postmodel.CurStatus;
-                var rows = conn.Update(model);
+                conn.Update(model);
 
             });
         }
@@ -258,8 +256,8 @@ namespace GALRALIX.Velvatro.Service.Manager
         {
             return DbConnectionManipulator.RunMainDatabase(conn => {
                 string sql = "SELECT COUNT(1) FROM sys_Manager WHERE LoginName=@LoginName and IsDeleted=0";
-                int articleID = conn.QueryFirstOrDefault<int>(sql, new { LoginName =loginname });
-                if (articleID > 0) return true;
+                int count = conn.QueryFirstOrDefault<int>(sql, new { LoginName =loginname });
+                if (count > 0) return true;
                 return false;
             });
         }

@@ -29,7 +29,7 @@ namespace GALRALIX.Velvatro.Service.OAuth
             {
                 ApplicationName = "示例应用",
                 ClientId ="10000",
-                ConsumerId = long.Parse("10000"),
+                ConsumerId = 10000,
                 Domain="",
                 IsEnabled=false,
                 RedirectUrl="",
@@ -45,19 +45,19 @@ namespace GALRALIX.Velvatro.Service.OAuth
 
     public class ResourceOwnerRepository : IResourceOwnerRepository
     {
-        private IManagerService _memberService;
-        public IManagerService MemberService
+        private IManagerService _managerService;
+        public IManagerService ManagerService
         {
             get
             {
-                return _memberService ?? (_memberService = new ManagerService());
+                return _managerService ?? (_managerService = new ManagerService());
             }
         }
 
         private readonly IList<ResourceOwner> _resourceOwners = new List<ResourceOwner>();
         public IResourceOwner GetByUsername(long consumerId, string username, string password)
         {
-            var manager = MemberService.GetLoginModel(username, password);
+            var manager = ManagerService.GetLoginModel(username, password);
             ResourceOwner user = new ResourceOwner
             {
                 ApprovedConsumers = new List<long> { 1 },

@@ -8,12 +8,12 @@ namespace GALRALIX.Velvatro.Api.Libraries.Mvc
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             long unixDate;
-            var _unixStartDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
+            var unixStartDate = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Unspecified);
 
 
             if (value is DateTime)
             {
-                unixDate = (long)((DateTime)value - _unixStartDate).TotalMilliseconds;
+                unixDate = (long)((DateTime)value - unixStartDate).TotalMilliseconds;
             }
             else
             {

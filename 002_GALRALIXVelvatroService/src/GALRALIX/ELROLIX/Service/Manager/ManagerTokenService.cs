@@ -12,15 +12,12 @@ namespace GALRALIX.ELROLIX.Service.Manager
     {
         public ManagerTokenModel GetByUserId(int teamId, int userId, string accessToken)
         {
-            ManagerTokenModel userToken = null;
-
-            DbConnectionManipulator.RunMainDatabase((conn) =>
+            return DbConnectionManipulator.RunMainDatabase((conn) =>
             {
-                userToken = conn.QueryFirstOrDefault<ManagerTokenModel>(
+                return conn.QueryFirstOrDefault<ManagerTokenModel>(
                     @"select a.*,a.ManagerId as MemberId,b.LoginName as MemberName,b.IsSystemManager,b.Rights from sys_ManagerToken a left join sys_Manager b on a.ManagerId=b.Id where a.IsDeleted=0 and a.ManagerId=@MemberId and a.Token=@Token order by a.Id desc limit 1"
                         , new { MemberId = userId, Token = accessToken });
-            });            
-            return userToken;
+            });
         }
 
         public void Save(ManagerToken token)
