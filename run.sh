@@ -7,7 +7,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 ROOT=$PWD
-SITE=$ROOT/003_GALRALIXVelvatro/src/Manage/Api
+SITE=$ROOT/src/GALRALIX.Velvatro.Manage.Api
 RUN=$ROOT/.run
 HTTP_PORT=${HTTP_PORT:-8080}
 FCGI_PORT=${FCGI_PORT:-9001}

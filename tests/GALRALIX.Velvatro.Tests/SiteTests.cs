@@ -18,7 +18,7 @@ namespace GALRALIX.Velvatro.Tests
             Assert.True((bool)result["IsError"]);
             Assert.Equal(0, (int)result["ErrorCode"]);
 
-            var log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../003_GALRALIXVelvatro/src/Manage/Api/App_Data/logs/api.log"));
+            var log = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../src/GALRALIX.Velvatro.Manage.Api/App_Data/logs/api.log"));
             Assert.Contains("ERROR HandleApiError GALRALIX.Velvatro.Base.DsException: " + result["Msg"], log);
         }
 
